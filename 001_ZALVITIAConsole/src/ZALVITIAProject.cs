@@ -89,7 +89,6 @@ namespace ZALVITIA.Console
             if (string.IsNullOrWhiteSpace(DestinationFolder)) { stringBuilder.Append(", DestinationFolder"); }
             if (MigrationNo < 1) { stringBuilder.Append(", MigrationNo"); }
             if (string.IsNullOrWhiteSpace(Namespace)) { stringBuilder.Append(", Namespace"); }
-            if (string.IsNullOrWhiteSpace(Namespace)) { stringBuilder.Append(", MigrationNo"); }
 
             if (stringBuilder.Length == 0)
             {

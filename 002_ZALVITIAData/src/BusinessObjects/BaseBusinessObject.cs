@@ -79,7 +79,7 @@ namespace ZALVITIA.Data.BusinessObjects
         /// non-nullable false, 0 or DateTime.MinValue on the source still overwrites the
         /// destination.
         /// </summary>
-        public static void UpdateProperties(Object oDestination, Object oSource, string[] excludingNames = null)
+        public static void UpdateProperties(Object oDestination, Object oSource, params string[] excludingNames)
         {
             excludingNames = excludingNames ?? new string[]{};
             foreach (PropertyInfo x in oDestination.GetType().GetProperties().Where(x => (x.PropertyType == typeof(bool) || x.PropertyType == typeof(bool?)) && x.CanWrite && !excludingNames.Contains(x.Name)))
@@ -122,9 +122,9 @@ namespace ZALVITIA.Data.BusinessObjects
                     x.SetValue(oDestination, value, null);
                 }
             }
-            foreach (PropertyInfo x in oDestination.GetType().GetProperties().Where(x => (x.PropertyType == typeof(short) || x.PropertyType == typeof(short?)) && x.CanWrite && !excludingNames.Contains(x.Name)))
+            foreach (PropertyInfo x in oDestination.GetType().GetProperties().Where(x => (x.PropertyType == typeof(long) || x.PropertyType == typeof(long?)) && x.CanWrite && !excludingNames.Contains(x.Name)))
             {
-                short? value = (short?)x.GetValue(oSource, null);
+                long? value = (long?)x.GetValue(oSource, null);
                 if (value.HasValue)
                 {
                     x.SetValue(oDestination, value, null);
