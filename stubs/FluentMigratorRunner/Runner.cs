@@ -70,10 +70,9 @@ namespace FluentMigrator.Runner.Processors.SqlServer
     {
         public SqlServerCeProcessor Create(string connectionString, TextWriterAnnouncer announcer, ProcessorOptions options)
         {
-            var builder = new System.Data.Common.DbConnectionStringBuilder { ConnectionString = connectionString };
             var sqliteConnectionString = new SqliteConnectionStringBuilder
             {
-                DataSource = (string)builder["Data Source"],
+                DataSource = new System.Data.SqlServerCe.SqlCeConnection(connectionString).DataSource,
                 ForeignKeys = true,
                 Pooling = false
             }.ToString();

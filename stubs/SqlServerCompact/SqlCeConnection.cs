@@ -13,9 +13,11 @@ namespace System.Data.SqlServerCe
 
         public SqlCeConnection()
         {
+            _connection.StateChange += (sender, e) => OnStateChange(e);
         }
 
         public SqlCeConnection(string connectionString)
+            : this()
         {
             ConnectionString = connectionString;
         }
