@@ -8,20 +8,33 @@ namespace ZALVITIA.Tests
 {
     /// <summary>
     /// A new, migrated store in a temporary data folder, set as DataDirectory as Program sets the
-    /// common one.
+    /// common one. DbManager finds its file in the common data folder, so its own tests use that
+    /// folder, with a store already there moved aside meanwhile.
     /// </summary>
     internal sealed class Store : IDisposable
     {
-        public Store()
+        private readonly bool _common;
+
+        public Store(bool common = false)
         {
-            Folder = Path.Combine(Path.GetTempPath(), "zalvitia-" + Guid.NewGuid().ToString("N"));
+            _common = common;
+            Folder = common ? Common.AssemblyInfoHelper.CommonDataPath : Path.Combine(Path.GetTempPath(), "zalvitia-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Folder);
+            if (common && File.Exists(FilePath))
+            {
+                File.Move(FilePath, FilePath + ".saved");
+            }
             AppDomain.CurrentDomain.SetData("DataDirectory", Folder);
             DbManager.CreateDatabase("zalvitia");
             DbManager.MigrateUp("zalvitia");
         }
 
         public string Folder { get; private set; }
+
+        public string FilePath
+        {
+            get { return Path.Combine(Folder, "zalvitia.sdf"); }
+        }
 
         public Project Save(Project project)
         {
@@ -34,7 +47,16 @@ namespace ZALVITIA.Tests
 
         public void Dispose()
         {
-            Directory.Delete(Folder, true);
+            if (!_common)
+            {
+                Directory.Delete(Folder, true);
+                return;
+            }
+            File.Delete(FilePath);
+            if (File.Exists(FilePath + ".saved"))
+            {
+                File.Move(FilePath + ".saved", FilePath);
+            }
         }
     }
 }

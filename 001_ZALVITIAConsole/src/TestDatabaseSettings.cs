@@ -72,7 +72,7 @@ namespace ZALVITIA.Console
 
                 // Only opens and closes the connection to prove it can connect; nothing is
                 // queried.
-                using (SqlConnection sc = new SqlConnection(p.ConnectionString))
+                using (System.Data.Common.DbConnection sc = de == DatabaseEngine.SqlServerCe ? (System.Data.Common.DbConnection)new System.Data.SqlServerCe.SqlCeConnection(p.ConnectionString) : new SqlConnection(p.ConnectionString))
                 {
                     sc.Open();
                     sc.Close();

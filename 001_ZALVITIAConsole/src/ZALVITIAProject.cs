@@ -36,7 +36,7 @@ namespace ZALVITIA.Console
             {
                 //  Process Migration Writer.
                 var databaseEngine = (DatabaseEngine)Enum.Parse(typeof(DatabaseEngine), DatabaseType, true);
-                using (var schemaReader = new SchemaReaderSqlServer(ConnectionString, DatabaseName))
+                using (var schemaReader = databaseEngine == DatabaseEngine.SqlServerCe ? (BaseSchemaReader)new SchemaReaderSqlServerCe(ConnectionString, DatabaseName) : new SchemaReaderSqlServer(ConnectionString, DatabaseName))
                 {
                     var writer = new MigrationWriter(GetClassFileName(), false) { ClassName = ClassName, MigrationNo = MigrationNo, Namespace = Namespace, Profile = Profile, Tags = Tags };
                     // The writer is disposed right after Write. The schema reader is disposed
