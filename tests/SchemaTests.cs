@@ -137,6 +137,19 @@ namespace ZALVITIA.Tests
         }
 
         [Fact]
+        public void AProjectThatFailsIsLoggedAndTheNextStillRuns()
+        {
+            using (var store = new Store())
+            {
+                store.Save(new Project { Description = "Shop", ConnectionString = ConnectionString("Nowhere"), DatabaseName = "Nowhere", DatabaseTypeFK = 1, DestinationFolder = store.Folder, ClassName = "Lost", Namespace = "Shop", MigrationNo = 1 });
+                var output = ConsoleTests.Capture(() => WriteMigration(store, new Project { ConnectionString = ConnectionString("Shop"), DatabaseTypeFK = 1 }));
+
+                Assert.Contains("Message: Cannot open database \"Nowhere\" requested by the login.", output);
+                Assert.False(File.Exists(Path.Combine(store.Folder, "Lost.cs")));
+            }
+        }
+
+        [Fact]
         public void DatabaseSettingsTestConnectsOrReportsTheServersMessage()
         {
             using (var store = new Store())
