@@ -11,9 +11,9 @@ namespace CommandLine.Text
     {
         private readonly string _text;
 
-        public HeadingInfo(string programName, string version = null)
+        public HeadingInfo(string programName)
         {
-            _text = string.IsNullOrEmpty(version) ? programName : string.Format("{0} {1}", programName, version);
+            _text = programName;
         }
 
         public static implicit operator string(HeadingInfo info)

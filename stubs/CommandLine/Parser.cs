@@ -24,9 +24,9 @@ namespace CommandLine
         }
 
         /// <summary>
-        /// Accepts "-p value", "-pvalue", "--project value" and "--project=value"; a bool option
-        /// takes no value. On --help, an unknown option, a missing value or a missing required
-        /// option, it writes the [HelpOption] method's text and returns false.
+        /// Accepts "-p value" and "--project value"; a bool option is a switch. On --help, an
+        /// unknown option, a missing value or a missing required option, it writes the
+        /// [HelpOption] method's text and returns false.
         /// </summary>
         public bool ParseArguments(string[] args, object options)
         {
@@ -38,54 +38,23 @@ namespace CommandLine
 
             for (int i = 0; i < args.Length; i++)
             {
-                string arg = args[i], name, value = null;
-                if (arg == "--help")
-                {
-                    return WriteHelp(options);
-                }
-                if (arg.StartsWith("--") && arg.Length > 2)
-                {
-                    name = arg.Substring(2);
-                    int equals = name.IndexOf('=');
-                    if (equals >= 0)
-                    {
-                        value = name.Substring(equals + 1);
-                        name = name.Substring(0, equals);
-                    }
-                }
-                else if (arg.StartsWith("-") && arg.Length > 1)
-                {
-                    name = arg.Substring(1, 1);
-                    if (arg.Length > 2)
-                    {
-                        value = arg.Substring(2);
-                    }
-                }
-                else
-                {
-                    return WriteHelp(options);
-                }
-
-                var match = properties.FirstOrDefault(x => name.Length == 1 && x.Option.ShortName == name[0] || x.Option.LongName == name);
+                var arg = args[i];
+                var match = properties.FirstOrDefault(x => arg == "--" + x.Option.LongName || x.Option.ShortName != null && arg == "-" + x.Option.ShortName);
                 if (match == null)
                 {
                     return WriteHelp(options);
                 }
                 if (match.Property.PropertyType == typeof(bool))
                 {
-                    match.Property.SetValue(options, value == null || bool.Parse(value));
+                    match.Property.SetValue(options, true);
+                }
+                else if (i + 1 < args.Length)
+                {
+                    match.Property.SetValue(options, Convert.ChangeType(args[++i], match.Property.PropertyType));
                 }
                 else
                 {
-                    if (value == null)
-                    {
-                        if (i + 1 >= args.Length)
-                        {
-                            return WriteHelp(options);
-                        }
-                        value = args[++i];
-                    }
-                    match.Property.SetValue(options, Convert.ChangeType(value, match.Property.PropertyType));
+                    return WriteHelp(options);
                 }
                 given.Add(match.Property);
             }

@@ -9,7 +9,7 @@ using DevExpress.XtraEditors.Controls;
 
 namespace DevExpress.Utils
 {
-    public enum DefaultBoolean { True, False, Default }
+    public enum DefaultBoolean { Default, False }
 
     public class AppearanceObject
     {
@@ -26,7 +26,7 @@ namespace DevExpress.Utils
 
 namespace DevExpress.XtraEditors.Mask
 {
-    public enum MaskType { None, Numeric }
+    public enum MaskType { None }
 
     public class MaskProperties
     {
@@ -36,21 +36,19 @@ namespace DevExpress.XtraEditors.Mask
 
 namespace DevExpress.XtraEditors.Controls
 {
-    public enum ButtonPredefines { Combo, SpinUp, SpinDown }
+    public enum ButtonPredefines { Combo }
 
-    public enum BestFitMode { None, BestFit, BestFitResizePopup }
+    public enum BestFitMode { None, BestFitResizePopup }
 
-    public enum SearchMode { None, OnlyInPopup, AutoComplete }
+    public enum SearchMode { None, AutoComplete }
 
-    public enum TextEditStyles { Standard, DisableTextEditor, HideTextEditor }
+    public enum TextEditStyles { Standard }
 
-    public enum EditValueChangedFiringMode { Default, Buffered }
+    public enum EditValueChangedFiringMode { Default }
 
     public class EditorButton
     {
-        public EditorButton(ButtonPredefines kind) { Kind = kind; }
-
-        public ButtonPredefines Kind { get; private set; }
+        public EditorButton(ButtonPredefines kind) { }
     }
 
     public class EditorButtonCollection : List<EditorButton> { }
@@ -60,12 +58,9 @@ namespace DevExpress.XtraEditors.Controls
         public LookUpColumnInfo(string fieldName, int width)
         {
             FieldName = fieldName;
-            Width = width;
         }
 
         public string FieldName { get; private set; }
-
-        public int Width { get; private set; }
     }
 
     public class LookUpColumnInfoCollection : List<LookUpColumnInfo> { }

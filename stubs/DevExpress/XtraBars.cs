@@ -7,20 +7,15 @@ using System.Windows.Forms;
 
 namespace DevExpress.XtraBars
 {
-    public enum BarDockStyle { None, Left, Top, Right, Bottom }
+    public enum BarDockStyle { Top, Bottom }
 
-    public enum BarCanDockStyle { All, Top, Bottom }
+    public enum BarCanDockStyle { Bottom }
 
-    public enum BarItemPaintStyle { Standard, Caption, CaptionGlyph }
+    public enum BarItemPaintStyle { CaptionGlyph }
 
     public delegate void ItemClickEventHandler(object sender, ItemClickEventArgs e);
 
-    public class ItemClickEventArgs : EventArgs
-    {
-        public ItemClickEventArgs(BarItem item) { Item = item; }
-
-        public BarItem Item { get; private set; }
-    }
+    public class ItemClickEventArgs : EventArgs { }
 
     public class BarItem : Component
     {
@@ -38,7 +33,7 @@ namespace DevExpress.XtraBars
 
         public event ItemClickEventHandler ItemClick;
 
-        internal void OnItemClick() { ItemClick?.Invoke(this, new ItemClickEventArgs(this)); }
+        internal void OnItemClick() { ItemClick?.Invoke(this, new ItemClickEventArgs()); }
     }
 
     public class BarButtonItem : BarItem { }
@@ -107,7 +102,7 @@ namespace DevExpress.XtraBars
         {
             foreach (var bar in Bars)
             {
-                var dock = bar.DockStyle == BarDockStyle.Bottom ? DockStyle.Bottom : bar.DockStyle == BarDockStyle.Left ? DockStyle.Left : bar.DockStyle == BarDockStyle.Right ? DockStyle.Right : DockStyle.Top;
+                var dock = bar.DockStyle == BarDockStyle.Bottom ? DockStyle.Bottom : DockStyle.Top;
                 var dockControl = DockControls.Find(d => d.Dock == dock);
                 if (dockControl == null)
                 {
@@ -120,8 +115,7 @@ namespace DevExpress.XtraBars
                 foreach (var link in bar.LinksPersistInfo)
                 {
                     var item = link.Item;
-                    var button = new ToolStripButton(item.Caption) { Name = item.Name, ImageIndex = item.ImageIndex };
-                    button.DisplayStyle = item.PaintStyle == BarItemPaintStyle.Caption ? ToolStripItemDisplayStyle.Text : ToolStripItemDisplayStyle.ImageAndText;
+                    var button = new ToolStripButton(item.Caption) { Name = item.Name, ImageIndex = item.ImageIndex, DisplayStyle = ToolStripItemDisplayStyle.ImageAndText };
                     button.Click += (s, e) => item.OnItemClick();
                     strip.Items.Add(button);
                 }

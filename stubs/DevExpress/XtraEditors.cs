@@ -168,21 +168,13 @@ namespace DevExpress.XtraEditors
     }
 
     /// <summary>
-    /// Its value is a decimal, whole when IsFloatValue is false; Up and Down step it by one.
+    /// Its value is a decimal, whole when IsFloatValue is false.
     /// </summary>
     public class SpinEdit : TextEdit
     {
         public SpinEdit()
         {
             EditValue = 0m;
-            MaskBox.KeyDown += (s, e) =>
-            {
-                if (e.KeyCode == Keys.Up || e.KeyCode == Keys.Down)
-                {
-                    Value += e.KeyCode == Keys.Up ? 1 : -1;
-                    e.Handled = true;
-                }
-            };
         }
 
         public new RepositoryItemSpinEdit Properties { get { return (RepositoryItemSpinEdit)base.Properties; } }
@@ -192,8 +184,6 @@ namespace DevExpress.XtraEditors
             get { return base.EditValue; }
             set { base.EditValue = Round(value == null || value is DBNull ? 0m : Convert.ToDecimal(value)); }
         }
-
-        public decimal Value { get { return (decimal)EditValue; } set { EditValue = value; } }
 
         protected override RepositoryItemTextEdit CreateProperties() { return new RepositoryItemSpinEdit(); }
 

@@ -4,7 +4,6 @@
 extern alias fm8;
 
 using System;
-using System.IO;
 using System.Reflection;
 using FluentMigrator.Runner.Announcers;
 using FluentMigrator.Runner.Initialization;
@@ -15,23 +14,16 @@ using Microsoft.Extensions.DependencyInjection;
 namespace FluentMigrator.Runner.Announcers
 {
     /// <summary>
-    /// Receives the runner's SQL script when ShowSql is set.
+    /// Takes the runner's messages; FluentMigrator 8.0.1 logs through its own loggers instead,
+    /// so nothing is written to it.
     /// </summary>
     public class TextWriterAnnouncer
     {
-        private readonly Action<string> _write;
-
         public TextWriterAnnouncer(Action<string> write)
         {
-            _write = write;
         }
 
         public bool ShowSql { get; set; }
-
-        internal void Write(string text)
-        {
-            _write(text);
-        }
     }
 }
 
@@ -41,10 +33,7 @@ namespace FluentMigrator.Runner.Initialization
     {
         public RunnerContext(TextWriterAnnouncer announcer)
         {
-            Announcer = announcer;
         }
-
-        internal TextWriterAnnouncer Announcer { get; private set; }
     }
 }
 
@@ -76,20 +65,17 @@ namespace FluentMigrator.Runner.Processors.SqlServer
                 ForeignKeys = true,
                 Pooling = false
             }.ToString();
-            return new SqlServerCeProcessor(sqliteConnectionString, announcer, options);
+            return new SqlServerCeProcessor(sqliteConnectionString, options);
         }
     }
 
     public class SqlServerCeProcessor
     {
-        internal SqlServerCeProcessor(string connectionString, TextWriterAnnouncer announcer, ProcessorOptions options)
+        internal SqlServerCeProcessor(string connectionString, ProcessorOptions options)
         {
             ConnectionString = connectionString;
-            Announcer = announcer;
             Options = options;
         }
-
-        internal TextWriterAnnouncer Announcer { get; private set; }
 
         internal string ConnectionString { get; private set; }
 
@@ -105,13 +91,11 @@ namespace FluentMigrator.Runner
     public class MigrationRunner
     {
         private readonly Assembly _assembly;
-        private readonly RunnerContext _context;
         private readonly SqlServerCeProcessor _processor;
 
         public MigrationRunner(Assembly assembly, RunnerContext context, SqlServerCeProcessor processor)
         {
             _assembly = assembly;
-            _context = context;
             _processor = processor;
         }
 
@@ -120,7 +104,6 @@ namespace FluentMigrator.Runner
         /// </summary>
         public void MigrateUp(bool useAutomaticTransactionManagement)
         {
-            var script = new StringWriter();
             var services = fm8::Microsoft.Extensions.DependencyInjection.FluentMigratorServiceCollectionExtensions.AddFluentMigratorCore(new ServiceCollection());
             fm8::Microsoft.Extensions.DependencyInjection.FluentMigratorServiceCollectionExtensions.ConfigureRunner(services, rb =>
                 rb.AddSQLite().WithGlobalConnectionString(_processor.ConnectionString).ScanIn(_assembly).For.Migrations());
@@ -129,19 +112,12 @@ namespace FluentMigrator.Runner
                 o.PreviewOnly = _processor.Options.PreviewOnly;
                 o.Timeout = TimeSpan.FromSeconds(_processor.Options.Timeout);
             });
-            if (_processor.Announcer.ShowSql)
-            {
-                services.AddSingleton<Microsoft.Extensions.Logging.ILoggerProvider>(new fm8::FluentMigrator.Runner.Logging.SqlScriptFluentMigratorLoggerProvider(script));
-            }
-
             using (var serviceProvider = services.BuildServiceProvider(false))
             using (var scope = serviceProvider.CreateScope())
             {
                 var runner = (fm8::FluentMigrator.Runner.MigrationRunner)scope.ServiceProvider.GetRequiredService<fm8::FluentMigrator.Runner.IMigrationRunner>();
                 runner.MigrateUp(useAutomaticTransactionManagement);
             }
-
-            _processor.Announcer.Write(script.ToString());
         }
     }
 }

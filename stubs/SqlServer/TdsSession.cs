@@ -17,7 +17,6 @@ namespace SqlServer
     internal sealed class TdsSession
     {
         private static readonly byte[] Collation = { 0x09, 0x04, 0xD0, 0x00, 0x34 };
-        private static readonly DateTime Epoch = new DateTime(1900, 1, 1);
 
         private readonly TcpClient _client;
         private readonly NetworkStream _stream;
@@ -251,8 +250,8 @@ namespace SqlServer
         }
 
         /// <summary>
-        /// Sends the rows with column types that fit the values: int, bigint, float, bit, datetime,
-        /// nvarchar or varbinary; a column without values takes its type from the declared one.
+        /// Sends the rows with column types that fit the values: int, bigint, float, bit or
+        /// nvarchar; a column without values takes its type from the declared one.
         /// </summary>
         private static void Result(BinaryWriter w, SqliteDataReader reader)
         {
@@ -264,28 +263,22 @@ namespace SqlServer
                 rows.Add(Enumerable.Range(0, count).Select(i => reader.IsDBNull(i) ? null : reader.GetValue(i)).ToArray());
             }
             var kinds = Enumerable.Range(0, count).Select(i => Kind(declared[i], rows.Select(r => r[i]).Where(v => v != null).ToList())).ToArray();
-            var wide = Enumerable.Range(0, count).Select(i => rows.Any(r => Bytes(r[i]) != null && Bytes(r[i]).Length > 8000)).ToArray();
             w.Write((byte)0x81);
             w.Write((ushort)count);
             for (var i = 0; i < count; i++)
             {
                 w.Write(0);
                 w.Write((ushort)1);
-                switch (kinds[i])
+                if (kinds[i] == 's')
                 {
-                    case 's':
-                    case 'x':
-                        w.Write((byte)(kinds[i] == 's' ? 0xE7 : 0xA5));
-                        w.Write((ushort)(wide[i] ? 0xFFFF : 8000));
-                        if (kinds[i] == 's')
-                        {
-                            w.Write(Collation);
-                        }
-                        break;
-                    default:
-                        w.Write((byte)"\x26\x26\x6D\x68\x6F"["ilfbd".IndexOf(kinds[i])]);
-                        w.Write((byte)(kinds[i] == 'i' ? 4 : kinds[i] == 'b' ? 1 : 8));
-                        break;
+                    w.Write((byte)0xE7);
+                    w.Write((ushort)8000);
+                    w.Write(Collation);
+                }
+                else
+                {
+                    w.Write((byte)"\x26\x26\x6D\x68"["ilfb".IndexOf(kinds[i])]);
+                    w.Write((byte)(kinds[i] == 'i' ? 4 : kinds[i] == 'b' ? 1 : 8));
                 }
                 VarChar(w, reader.GetName(i));
             }
@@ -294,7 +287,7 @@ namespace SqlServer
                 w.Write((byte)0xD1);
                 for (var i = 0; i < count; i++)
                 {
-                    WriteValue(w, kinds[i], wide[i], row[i]);
+                    WriteValue(w, kinds[i], row[i]);
                 }
             }
             Done(w, 0x11, 0xC1, rows.Count);
@@ -303,56 +296,26 @@ namespace SqlServer
         private static char Kind(string declared, List<object> values)
         {
             var real = Regex.IsMatch(declared, "DEC|NUM|MONEY|FLOA|REAL|DOUB");
-            DateTime date;
             if (values.Count == 0)
             {
-                return declared.Contains("INT") ? 'i' : declared == "BIT" ? 'b' : real ? 'f' : declared.StartsWith("DATE") ? 'd' : Regex.IsMatch(declared, "BLOB|BINARY|IMAGE") ? 'x' : 's';
+                return declared.Contains("INT") ? 'i' : declared == "BIT" ? 'b' : real ? 'f' : 's';
             }
             if (values.All(v => v is long))
             {
                 return declared == "BIT" && values.All(v => (long)v == 0 || (long)v == 1) ? 'b' : real ? 'f' : values.All(v => (long)v == (int)(long)v) ? 'i' : 'l';
             }
-            if (values.All(v => v is long || v is double))
-            {
-                return 'f';
-            }
-            if (values.All(v => v is byte[]))
-            {
-                return 'x';
-            }
-            return declared.Contains("DATE") && values.All(v => v is string && DateTime.TryParse((string)v, CultureInfo.InvariantCulture, DateTimeStyles.None, out date)) ? 'd' : 's';
+            return values.All(v => v is long || v is double) ? 'f' : 's';
         }
 
-        private static byte[] Bytes(object value)
+        private static void WriteValue(BinaryWriter w, char kind, object value)
         {
-            return value == null ? null : value as byte[] ?? Encoding.Unicode.GetBytes(Convert.ToString(value, CultureInfo.InvariantCulture));
-        }
-
-        private static void WriteValue(BinaryWriter w, char kind, bool wide, object value)
-        {
-            if (kind == 's' || kind == 'x')
+            if (kind == 's')
             {
-                var bytes = Bytes(value);
-                if (!wide)
-                {
-                    w.Write((ushort)(bytes == null ? 0xFFFF : bytes.Length));
-                }
-                else
-                {
-                    // PLP: total length, one chunk, terminator
-                    w.Write(bytes == null ? ulong.MaxValue : (ulong)bytes.Length);
-                    if (bytes != null && bytes.Length > 0)
-                    {
-                        w.Write(bytes.Length);
-                    }
-                }
+                var bytes = value == null ? null : Encoding.Unicode.GetBytes(Convert.ToString(value, CultureInfo.InvariantCulture));
+                w.Write((ushort)(bytes == null ? 0xFFFF : bytes.Length));
                 if (bytes != null)
                 {
                     w.Write(bytes);
-                    if (wide)
-                    {
-                        w.Write(0);
-                    }
                 }
                 return;
             }
@@ -379,114 +342,41 @@ namespace SqlServer
                     w.Write((byte)1);
                     w.Write((byte)(long)value);
                     break;
-                case 'd':
-                    var date = DateTime.Parse((string)value, CultureInfo.InvariantCulture);
-                    w.Write((byte)8);
-                    w.Write((date.Date - Epoch).Days);
-                    w.Write((int)Math.Round(date.TimeOfDay.TotalMilliseconds * 0.3));
-                    break;
             }
         }
 
         /// <summary>
-        /// Reads a parameter's TYPE_INFO and value, as a value for SQLite.
+        /// Reads a parameter's TYPE_INFO and value: the nvarchar and integer parameters that
+        /// SqlClient sends, a long nvarchar in the large-value (PLP) format.
         /// </summary>
         private static object ReadValue(BinaryReader r)
         {
             var type = r.ReadByte();
-            switch (type)
-            {
-                case 0x1F:
-                    return null;
-                case 0x30:
-                case 0x32:
-                    return (long)r.ReadByte();
-                case 0x34:
-                    return (long)r.ReadInt16();
-                case 0x38:
-                    return (long)r.ReadInt32();
-                case 0x7F:
-                    return r.ReadInt64();
-                case 0x3B:
-                    return (double)r.ReadSingle();
-                case 0x3E:
-                    return r.ReadDouble();
-                case 0x3D:
-                    return Number(type, r.ReadBytes(8), 0);
-            }
-            var character = type == 0xA7 || type == 0xAF || type == 0xE7 || type == 0xEF || type == 0x23 || type == 0x63;
-            var large = type == 0x22 || type == 0x23 || type == 0x63;
-            var shortLength = type >= 0xA5;
-            var max = large ? r.ReadInt32() : shortLength ? r.ReadUInt16() : type == 0x28 ? 0 : r.ReadByte();
-            var scale = 0;
-            if (type == 0x37 || type == 0x3F || type == 0x6A || type == 0x6C)
+            if (type == 0x26)
             {
                 r.ReadByte();
-                scale = r.ReadByte();
+                var size = r.ReadByte();
+                var data = r.ReadBytes(size);
+                return size == 0 ? null : (object)(size == 1 ? data[0] : size == 2 ? BitConverter.ToInt16(data, 0) : size == 4 ? BitConverter.ToInt32(data, 0) : BitConverter.ToInt64(data, 0));
             }
-            if (character)
+            if (type != 0xE7)
             {
-                r.ReadBytes(5);
+                throw new NotSupportedException(string.Format("Parameter type 0x{0:X2} is not supported.", type));
             }
-            byte[] data;
-            if (shortLength && max == 0xFFFF)
+            var max = r.ReadUInt16();
+            r.ReadBytes(5);
+            if (max != 0xFFFF)
             {
-                var total = r.ReadUInt64();
-                var plp = new MemoryStream();
-                for (int size; total != ulong.MaxValue && (size = r.ReadInt32()) > 0;)
-                {
-                    plp.Write(r.ReadBytes(size), 0, size);
-                }
-                data = total == ulong.MaxValue ? null : plp.ToArray();
+                var size = r.ReadUInt16();
+                return size == 0xFFFF ? null : Encoding.Unicode.GetString(r.ReadBytes(size));
             }
-            else
+            var total = r.ReadUInt64();
+            var plp = new MemoryStream();
+            for (int size; total != ulong.MaxValue && (size = r.ReadInt32()) > 0;)
             {
-                var size = large ? r.ReadInt32() : shortLength ? r.ReadUInt16() : r.ReadByte();
-                data = large && size == -1 || shortLength && size == 0xFFFF || !large && !shortLength && size == 0 ? null : r.ReadBytes(size);
+                plp.Write(r.ReadBytes(size), 0, size);
             }
-            if (data == null)
-            {
-                return null;
-            }
-            if (character)
-            {
-                return type == 0xE7 || type == 0xEF || type == 0x63 ? Encoding.Unicode.GetString(data) : Encoding.GetEncoding(28591).GetString(data);
-            }
-            return type == 0xA5 || type == 0xAD || type == 0x22 ? data : Number(type, data, scale);
-        }
-
-        private static object Number(byte type, byte[] data, int scale)
-        {
-            switch (type)
-            {
-                case 0x26:
-                case 0x68:
-                    return data.Length == 1 ? data[0] : data.Length == 2 ? BitConverter.ToInt16(data, 0) : data.Length == 4 ? BitConverter.ToInt32(data, 0) : BitConverter.ToInt64(data, 0);
-                case 0x6D:
-                    return data.Length == 4 ? BitConverter.ToSingle(data, 0) : BitConverter.ToDouble(data, 0);
-                case 0x6E:
-                    return (data.Length == 4 ? BitConverter.ToInt32(data, 0) : (long)BitConverter.ToInt32(data, 0) << 32 | BitConverter.ToUInt32(data, 4)) / 10000.0;
-                case 0x3D:
-                case 0x6F:
-                    return data.Length == 4
-                        ? Epoch.AddDays(BitConverter.ToUInt16(data, 0)).AddMinutes(BitConverter.ToUInt16(data, 2))
-                        : Epoch.AddDays(BitConverter.ToInt32(data, 0)).AddMilliseconds(Math.Round(BitConverter.ToUInt32(data, 4) / 0.3));
-                case 0x24:
-                    return new Guid(data).ToString();
-                case 0x28:
-                    return DateTime.MinValue.AddDays(data[0] | data[1] << 8 | data[2] << 16).ToString("yyyy-MM-dd");
-                case 0x2A:
-                    var ticks = 0L;
-                    for (var i = data.Length - 4; i >= 0; i--)
-                    {
-                        ticks = ticks << 8 | data[i];
-                    }
-                    return DateTime.MinValue.AddDays(data[data.Length - 3] | data[data.Length - 2] << 8 | data[data.Length - 1] << 16).AddTicks(ticks * (long)Math.Pow(10, 7 - scale));
-                default:
-                    var bits = new int[4];
-                    Buffer.BlockCopy(data, 1, bits, 0, Math.Min(12, data.Length - 1));
-                    return (double)new decimal(bits[0], bits[1], bits[2], data[0] == 0, (byte)scale);
-            }
+            return total == ulong.MaxValue ? null : Encoding.Unicode.GetString(plp.ToArray());
         }
 
         private static void Token(BinaryWriter w, byte token, Action<BinaryWriter> body)

@@ -62,12 +62,7 @@ namespace System.Data.SqlServerCe
 
         public new SqlCeDataReader ExecuteReader()
         {
-            return ExecuteReader(CommandBehavior.Default);
-        }
-
-        public new SqlCeDataReader ExecuteReader(CommandBehavior behavior)
-        {
-            return new SqlCeDataReader(Bind().ExecuteReader(behavior));
+            return (SqlCeDataReader)ExecuteDbDataReader(CommandBehavior.Default);
         }
 
         public override object ExecuteScalar()
@@ -86,7 +81,7 @@ namespace System.Data.SqlServerCe
 
         protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
         {
-            return ExecuteReader(behavior);
+            return new SqlCeDataReader(Bind().ExecuteReader(behavior));
         }
 
         protected override void Dispose(bool disposing)
@@ -103,7 +98,7 @@ namespace System.Data.SqlServerCe
         /// the dbo schema, TOP (n), INSERT and DELETE without INTO and FROM, scope_identity(),
         /// @@ROWCOUNT, and the line break between an INSERT and the SELECT of its key.
         /// </summary>
-        internal static string RewriteTransactSql(string sql)
+        private static string RewriteTransactSql(string sql)
         {
             sql = sql.Replace("[dbo].", "");
             sql = Regex.Replace(sql, @"^(\s*SELECT\s+)TOP\s*\((\d+)\)(.*)$", "$1$3 LIMIT $2", RegexOptions.Singleline | RegexOptions.IgnoreCase);

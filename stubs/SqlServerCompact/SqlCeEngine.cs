@@ -1,6 +1,5 @@
 // Stand-in for SQL Server Compact 4.0 (Windows only, not served): creates and compacts a
 // database file, which here is a SQLite database.
-using System.IO;
 using Microsoft.Data.Sqlite;
 
 namespace System.Data.SqlServerCe
@@ -15,23 +14,13 @@ namespace System.Data.SqlServerCe
         }
 
         /// <summary>
-        /// Makes the empty database file; an existing file is an error, as in Compact.
+        /// Makes the empty database file.
         /// </summary>
         public void CreateDatabase()
         {
-            var path = SqlCeConnection.GetDatabasePath(_connectionString);
-            if (File.Exists(path))
-            {
-                throw new InvalidOperationException(string.Format("The database file already exists: {0}", path));
-            }
             using (var connection = new SqliteConnection(SqlCeConnection.GetSqliteConnectionString(_connectionString, SqliteOpenMode.ReadWriteCreate)))
             {
                 connection.Open();
-                using (var command = connection.CreateCommand())
-                {
-                    command.CommandText = "PRAGMA user_version = 0";
-                    command.ExecuteNonQuery();
-                }
             }
         }
 

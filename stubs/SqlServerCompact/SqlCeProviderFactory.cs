@@ -1,7 +1,6 @@
 // Stand-in for SQL Server Compact 4.0 (Windows only, not served): the ADO.NET provider factory
 // registered for invariant name System.Data.SqlServerCe.4.0.
 using System.Data.Common;
-using Microsoft.Data.Sqlite;
 
 namespace System.Data.SqlServerCe
 {
@@ -9,19 +8,9 @@ namespace System.Data.SqlServerCe
     {
         public static readonly SqlCeProviderFactory Instance = new SqlCeProviderFactory();
 
-        public override DbCommand CreateCommand()
-        {
-            return new SqlCeCommand();
-        }
-
         public override DbConnection CreateConnection()
         {
             return new SqlCeConnection();
-        }
-
-        public override DbParameter CreateParameter()
-        {
-            return new SqliteParameter();
         }
     }
 }
