@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -46,6 +47,22 @@ namespace ZALVITIA.Tests
             Application.DoEvents();
         }
 
+        // Answers the next message box as a user does.
+        private static void Answer(DialogResult answer)
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += (sender, e) =>
+            {
+                var box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+                if (box != null)
+                {
+                    timer.Dispose();
+                    box.DialogResult = answer;
+                }
+            };
+            timer.Start();
+        }
+
         [Fact]
         public void StoredProjectIsShownInTheEditors()
         {
@@ -84,11 +101,14 @@ namespace ZALVITIA.Tests
                     Assert.Equal("Shop", bo.GetProject("Shop").Description);
                 }
 
+                Answer(DialogResult.Yes);
+                form.Close();
+                Assert.True(form.Visible);
+
                 var output = Path.Combine(store.Folder, "out");
                 Type(form, "txtDescription", "Shop 2");
                 Type(form, "txtDestinationFolder", output);
                 Type(form, "spnMigrationNo", "4");
-                Assert.False(errors.HasErrors);
                 Click(form, "Save and Close");
 
                 Assert.False(form.Visible);
@@ -97,6 +117,41 @@ namespace ZALVITIA.Tests
                     var project = bo.GetProject("Shop 2");
                     Assert.Equal(output, project.DestinationFolder);
                     Assert.Equal(4, project.MigrationNo);
+                }
+            }
+        }
+
+        [Fact]
+        public void RunWithoutSavingRunsTheStoredProject()
+        {
+            using (var source = new Store())
+            using (var store = new Store(true))
+            {
+                using (var db = new zalvitiaEntities())
+                {
+                    db.DatabaseTypes.Add(new DatabaseType { Description = "SQL Server Compact", SchemaReader = "SqlServerCe" });
+                    db.SaveChanges();
+                }
+                var file = Path.Combine(source.Folder, "Shop.sdf");
+                SchemaTests.MakeShopDatabase(file);
+                var project = store.Save(new Project { Description = "Shop", DestinationFolder = source.Folder, DatabaseTypeFK = 2, DatabaseName = "Shop", ConnectionString = "Data Source=" + file, Namespace = "Shop", MigrationNo = 1, ClassName = "Step1" });
+                Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+                using (var form = new ProjectMaintenance(project.ProjectPK))
+                {
+                    form.Show();
+                    Application.DoEvents();
+                    Type(form, "txtDescription", "Shop 2");
+                    Type(form, "txtNamespace", "Shop");
+                    Answer(DialogResult.No);
+                    Click(form, "Run");
+
+                    var migration = Path.Combine(source.Folder, "Step1.cs");
+                    for (var wait = 0; wait < 600 && !File.Exists(migration); wait++)
+                    {
+                        Thread.Sleep(100);
+                    }
+                    Assert.True(File.Exists(migration));
+                    Assert.Equal("Shop 2", Find<TextEdit>(form, "txtDescription").Text);
                 }
             }
         }

@@ -94,11 +94,12 @@ namespace ZALVITIA.UI.Forms
 
         /// <summary>
         /// Every rule is checked rather than stopping at the first, so all missing fields get
-        /// flagged together. The result also counts any error already set on the provider,
-        /// including those coming from the bound data source.
+        /// flagged together. Errors from an earlier check are cleared first; the result also
+        /// counts errors coming from the bound data source.
         /// </summary>
         private bool HasErrors()
         {
+            dxErrorProvider.ClearErrors();
             if (string.IsNullOrWhiteSpace(_Project.Description))
             {
                 dxErrorProvider.SetError(txtDescription, string.Format("The {0} field is required.", lblDescription.Text));
@@ -240,9 +241,10 @@ namespace ZALVITIA.UI.Forms
                 switch (dialogResult)
                 {
                     case DialogResult.Yes:
-                        // If SaveAndClose fails validation or the save throws, it does not close,
-                        // but this closing event still goes ahead.
+                        // If SaveAndClose fails validation or the save throws, the project stays
+                        // modified and the close is cancelled.
                         SaveAndClose();
+                        e.Cancel = IsModified;
                         break;
 
                     case DialogResult.Cancel:
@@ -253,7 +255,7 @@ namespace ZALVITIA.UI.Forms
         }
         #endregion override members
 
-        private void RunNow()
+        private void RunNow(string description)
         {
             var psi = new ProcessStartInfo
             {
@@ -262,7 +264,7 @@ namespace ZALVITIA.UI.Forms
                 ErrorDialog = true,
                 ErrorDialogParentHandle = Handle,
                 WindowStyle = ProcessWindowStyle.Normal,
-                Arguments = string.Format("--project \"{0}\" --pause", EscapeArgument(_Project.Description))
+                Arguments = string.Format("--project \"{0}\" --pause", EscapeArgument(description))
             };
             // This starts by shell execute without waiting for the process. A failure to start
             // raises an error dialog owned by this form.
@@ -314,7 +316,7 @@ namespace ZALVITIA.UI.Forms
                 // Cleared only after a successful save, so if RunNow throws, the catch reports it
                 // even though the project was already saved.
                 IsModified = false;
-                RunNow();
+                RunNow(_Project.Description);
             }
             catch (Exception ex)
             {
@@ -381,7 +383,10 @@ namespace ZALVITIA.UI.Forms
                     // Runs the generator against the last saved project data; edits not yet saved
                     // stay in the form and are not passed along.
                     case DialogResult.No:
-                        RunNow();
+                        using (var bo = new ProjectBusinessObject())
+                        {
+                            RunNow(bo.GetProject(_Project.ProjectPK)?.Description);
+                        }
                         break;
 
                     case DialogResult.Cancel:
@@ -390,7 +395,7 @@ namespace ZALVITIA.UI.Forms
             }
             else
             {
-                RunNow();
+                RunNow(_Project.Description);
             }
         }
 

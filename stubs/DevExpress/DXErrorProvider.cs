@@ -1,6 +1,5 @@
 // Stand-in for the DevExpress DXErrorProvider (not served): a WinForms ErrorProvider whose error
-// on an editor stays until that editor's value changes.
-using System;
+// on an editor stays until SetError clears it with an empty text or ClearErrors clears them all.
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
@@ -37,11 +36,6 @@ namespace DevExpress.XtraEditors.DXErrorProvider
         /// </summary>
         public void SetError(Control control, string errorText)
         {
-            var edit = control as BaseEdit;
-            if (edit != null)
-            {
-                edit.EditValueChanged -= Edit_EditValueChanged;
-            }
             if (string.IsNullOrEmpty(errorText))
             {
                 _errors.Remove(control);
@@ -49,17 +43,14 @@ namespace DevExpress.XtraEditors.DXErrorProvider
             else
             {
                 _errors[control] = errorText;
-                if (edit != null)
-                {
-                    edit.EditValueChanged += Edit_EditValueChanged;
-                }
             }
             _provider.SetError(control, errorText);
         }
 
-        private void Edit_EditValueChanged(object sender, EventArgs e)
+        public void ClearErrors()
         {
-            SetError((Control)sender, null);
+            _errors.Clear();
+            _provider.Clear();
         }
 
         protected override void Dispose(bool disposing)
