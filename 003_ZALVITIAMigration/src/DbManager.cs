@@ -78,11 +78,14 @@ namespace ZALVITIA.Migration
             };
             
             var SQLServerCeProcessorFactory = new SqlServerCeProcessorFactory();
-            var processor = SQLServerCeProcessorFactory.Create(connectionString.ConnectionString, announcer, options);
-            var runner = new MigrationRunner(assembly, migrationContext, processor);
-            // Applies every migration in this assembly above the version already recorded in the
-            // database.
-            runner.MigrateUp(true);
+            // Disposing the processor closes its connection, so the file is not left locked.
+            using (var processor = SQLServerCeProcessorFactory.Create(connectionString.ConnectionString, announcer, options))
+            {
+                var runner = new MigrationRunner(assembly, migrationContext, processor);
+                // Applies every migration in this assembly above the version already recorded in
+                // the database.
+                runner.MigrateUp(true);
+            }
         }
     }
 }

@@ -69,7 +69,10 @@ namespace FluentMigrator.Runner.Processors.SqlServer
         }
     }
 
-    public class SqlServerCeProcessor
+    /// <summary>
+    /// Holds no connection: the 8.0.1 runner opens and closes its own within MigrateUp.
+    /// </summary>
+    public class SqlServerCeProcessor : IDisposable
     {
         internal SqlServerCeProcessor(string connectionString, ProcessorOptions options)
         {
@@ -80,6 +83,10 @@ namespace FluentMigrator.Runner.Processors.SqlServer
         internal string ConnectionString { get; private set; }
 
         internal ProcessorOptions Options { get; private set; }
+
+        public void Dispose()
+        {
+        }
     }
 }
 
