@@ -68,7 +68,9 @@ namespace ZALVITIA.Tests
                     CREATE TABLE [Order] (OrderId INTEGER PRIMARY KEY AUTOINCREMENT, CustomerId INT NOT NULL, Total DECIMAL(18,2) NOT NULL,
                         PlacedOn DATETIME NULL, Paid BIT NOT NULL,
                         CONSTRAINT FK_Order_Customer FOREIGN KEY (CustomerId) REFERENCES Customer(CustomerId));
-                    CREATE INDEX IX_Order_PlacedOn ON [Order] (PlacedOn);";
+                    CREATE INDEX IX_Order_PlacedOn ON [Order] (PlacedOn);
+                    CREATE TABLE Visit (VisitId INTEGER PRIMARY KEY AUTOINCREMENT, Region NVARCHAR(10) NOT NULL, Code CHAR(5) NOT NULL, Rating FLOAT NULL, Photo BLOB NULL,
+                        CONSTRAINT FK_Visit_Customer FOREIGN KEY (Region, Code) REFERENCES Customer(Region, Code));";
                 command.ExecuteNonQuery();
             }
         }
@@ -125,6 +127,12 @@ namespace ZALVITIA.Tests
                 Assert.Contains("\t\t\tCreate.ForeignKey(\"FK_Order_Customer\")\n"
                     + "\t\t\t\t.FromTable(\"Order\").InSchema(\"dbo\").ForeignColumns(\"CustomerId\")\n"
                     + "\t\t\t\t.ToTable(\"Customer\").InSchema(\"dbo\").PrimaryColumns(\"CustomerId\");\n", code);
+                Assert.Contains("\t\t\t\t.WithColumn(\"Rating\").AsDouble().Nullable()\n\t\t\t\t.WithColumn(\"Photo\").AsBinary(Int32.MaxValue).Nullable();\n", code);
+                Assert.Contains("\t\t\tCreate.ForeignKey(\"FK_Visit_Customer\")\n"
+                    + "\t\t\t\t.FromTable(\"Visit\").InSchema(\"dbo\").ForeignColumns(\"Region\", \"Code\")\n"
+                    + "\t\t\t\t.ToTable(\"Customer\").InSchema(\"dbo\").PrimaryColumns(\"Region\", \"Code\");\n", code);
+                Assert.True(code.IndexOf("Create.UniqueConstraint(") < code.IndexOf("Create.ForeignKey("));
+                Assert.True(code.IndexOf("Delete.ForeignKey(") < code.IndexOf("Delete.UniqueConstraint("));
                 Assert.Contains("\t\t\tCreate.UniqueConstraint(\"UQ_Customer_Email\")\n\t\t\t\t.OnTable(\"Customer\").WithSchema(\"dbo\")\n\t\t\t\t.Column(\"Email\");\n", code);
                 Assert.Contains("\t\t\t\t.Columns(\"Region,Code\".Split(','));\n", code);
                 Assert.Contains("\t\t\tCreate.Index(\"IX_Order_PlacedOn\")\n\t\t\t\t.OnTable(\"Order\").InSchema(\"dbo\")\n"

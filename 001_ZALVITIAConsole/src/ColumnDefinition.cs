@@ -94,7 +94,7 @@ namespace ZALVITIA.Console
 
 				case ColumnType.DoublePrecision: return ".AsDouble()";
 
-				case ColumnType.Float: return ".AsFloat()";
+				case ColumnType.Float: return ".AsDouble()";
 
 				case ColumnType.Image: return ".AsCustom(\"IMAGE\")";
 
@@ -131,7 +131,7 @@ namespace ZALVITIA.Console
 
 				case ColumnType.UniqueIdentifier: return ".AsGuid()";
 
-				case ColumnType.VarBinary: return String.Format(".AsBinary({0})", Size);
+				case ColumnType.VarBinary: return Size == -1 ? ".AsBinary(Int32.MaxValue)" : String.Format(".AsBinary({0})", Size);
 
 				case ColumnType.VarChar: return Size == -1 ? ".AsAnsiString(Int32.MaxValue)" : String.Format(".AsAnsiString({0})", Size);
 

@@ -1,7 +1,7 @@
 namespace ZALVITIA.Console
 {
     /// <summary>
-    /// Index kinds. Only NonClustered indexes are written as indexes or unique constraints.
+    /// Index kinds. A Clustered index that is not the primary key is written with Clustered().
     /// </summary>
     internal enum IndexType
     {

@@ -204,8 +204,8 @@ namespace ZALVITIA.Console
         }
 
         /// <summary>
-        /// Only non-unique, non-primary-key, nonclustered indexes go here. Unique ones are written
-        /// as unique constraints and primary keys come from the column definitions.
+        /// Only non-unique, non-primary-key indexes go here. Unique ones are written as unique
+        /// constraints and primary keys come from the column definitions.
         /// </summary>
         protected void WriteCodeCreateIndex(CatalogDefinition catalog)
         {
@@ -215,7 +215,7 @@ namespace ZALVITIA.Console
             {
                 foreach(var table in schema.TableDefinitions.Values.OrderBy(x => x.TableName))
                 {
-                    foreach(var id in table.IndexDefinitions.Values.Where(x => !x.IsPrimaryKey && x.Type == IndexType.NonClustered && !x.IsUnique)
+                    foreach(var id in table.IndexDefinitions.Values.Where(x => !x.IsPrimaryKey && !x.IsUnique)
                                                                    .OrderBy(x => x.IndexName))
                     {
                         count++;
@@ -236,9 +236,8 @@ namespace ZALVITIA.Console
                         foreach(var dtl in id.IndexDetails.Values.Where(x => x.OrdinalPosition == 0).OrderBy(x => x.ColumnName))
                         {   WriteCodeCreateIndexInclude(dtl);
                         }
-                        // Ends the Create.Index statement with ';'. Every index that reaches here
-                        // passed the NonClustered filter, so in practice this writes
-                        // NonClustered().
+                        // Ends the Create.Index statement with ';', after Clustered() or
+                        // NonClustered() as the index is.
                         WriteCodeCreateIndexCluster(id);
                     }
                 }
@@ -338,8 +337,8 @@ namespace ZALVITIA.Console
         }
 
         /// <summary>
-        /// These are the same unique nonclustered indexes that WriteCodeCreateIndex excludes, so
-        /// each index appears in exactly one of the two sections.
+        /// These are the same unique indexes that WriteCodeCreateIndex excludes, so each index
+        /// appears in exactly one of the two sections.
         /// </summary>
         protected void WriteCodeCreateUniqueConstraint(CatalogDefinition catalog)
         {
@@ -349,7 +348,7 @@ namespace ZALVITIA.Console
             {
                 foreach(var table in schema.TableDefinitions.Values.OrderBy(x => x.TableName))
                 {
-                    foreach(var id in table.IndexDefinitions.Values.Where(x => !x.IsPrimaryKey && x.Type == IndexType.NonClustered && x.IsUnique)
+                    foreach(var id in table.IndexDefinitions.Values.Where(x => !x.IsPrimaryKey && x.IsUnique)
                                                                    .OrderBy(x => x.IndexName))
                     {
                         count++;
@@ -427,7 +426,7 @@ namespace ZALVITIA.Console
             {
                 foreach(var tables in schemas.TableDefinitions.Values.OrderBy(x => x.TableName))
                 {
-                    foreach(var ixNms in tables.IndexDefinitions.Values.Where(x => !x.IsPrimaryKey && x.Type == IndexType.NonClustered && x.IsUnique)
+                    foreach(var ixNms in tables.IndexDefinitions.Values.Where(x => !x.IsPrimaryKey && x.IsUnique)
                                                                        .OrderBy(x => x.IndexName))
                     {
                         WriteLine(IndentLineCreate + string.Format("Delete.UniqueConstraint(\"{0}\").FromTable(\"{1}\").InSchema(\"{2}\");"
@@ -440,15 +439,16 @@ namespace ZALVITIA.Console
 
         /// <summary>
         /// Removes objects in the reverse of Up: constraints first, then tables, then schemas.
-        /// Foreign keys must be gone before tables can be dropped, and tables before their schemas.
+        /// Foreign keys must be gone before the unique constraints they reference and before
+        /// tables can be dropped, and tables before their schemas.
         /// </summary>
         protected void WriteMethodDown(CatalogDefinition cd)
         {
             this.WriteLine("\t\tpublic override void Down()");
             this.WriteLine("\t\t{");
-            WriteCodeDeleteUniqueConstraint(cd);
-            WriteLine(string.Empty);
             WriteCodeDeleteConstraint(cd);
+            WriteLine(string.Empty);
+            WriteCodeDeleteUniqueConstraint(cd);
             WriteLine(string.Empty);
             WriteCodeDeleteTable(cd);
             WriteLine(string.Empty);
@@ -458,8 +458,9 @@ namespace ZALVITIA.Console
         }
 
         /// <summary>
-        /// The creation order matters: schemas, then tables, then foreign keys, unique constraints
-        /// and indexes, which all need the tables to exist.
+        /// The creation order matters: schemas, then tables, then unique constraints, foreign keys
+        /// and indexes, which all need the tables to exist; a foreign key may reference a unique
+        /// constraint.
         /// </summary>
         protected void WriteMethodUp(CatalogDefinition cd)
         {
@@ -469,9 +470,9 @@ namespace ZALVITIA.Console
             WriteLine(string.Empty);
             WriteCodeCreateTable(cd);
             WriteLine(string.Empty);
-            WriteCodeCreateConstraint(cd);
-            WriteLine(string.Empty);
             WriteCodeCreateUniqueConstraint(cd);
+            WriteLine(string.Empty);
+            WriteCodeCreateConstraint(cd);
             WriteLine(string.Empty);
             WriteCodeCreateIndex(cd);
             this.WriteLine("\t\t}");

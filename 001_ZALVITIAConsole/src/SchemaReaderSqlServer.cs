@@ -126,6 +126,7 @@ namespace ZALVITIA.Console
                             ON rc.UNIQUE_CONSTRAINT_CATALOG = fkcu.CONSTRAINT_CATALOG
                                 AND rc.UNIQUE_CONSTRAINT_SCHEMA = fkcu.CONSTRAINT_SCHEMA
                                 AND rc.UNIQUE_CONSTRAINT_NAME = fkcu.CONSTRAINT_NAME
+                                AND kcu.ORDINAL_POSITION = fkcu.ORDINAL_POSITION
                     ORDER BY
                          tc.CONSTRAINT_CATALOG
                         ,tc.CONSTRAINT_SCHEMA

@@ -20,7 +20,15 @@ namespace ZALVITIA.Console
             _sqlConnection = new SqlConnection(connectionString);
             _sqlConnection.Open();
 
-            Execute(catalogName);
+            try
+            {
+                Execute(catalogName);
+            }
+            catch
+            {
+                Dispose();
+                throw;
+            }
         }
 
         /// <summary>

@@ -24,7 +24,15 @@ namespace ZALVITIA.Console
 			// issues its query on it.
 			_sqlCeConnection.Open();
 
-			Execute(catalogName);
+			try
+			{
+				Execute(catalogName);
+			}
+			catch
+			{
+				Dispose();
+				throw;
+			}
 		}
 
 		#endregion
@@ -72,7 +80,7 @@ namespace ZALVITIA.Console
                         ,c.NUMERIC_PRECISION AS NumericPosition
                         ,c.NUMERIC_PRECISION_RADIX AS NumericPrecisionRadix
                         ,c.NUMERIC_SCALE AS NumericScale
-                        ,CAST(COLUMNPROPERTY(OBJECT_ID(c.TABLE_SCHEMA + '.' + c.TABLE_NAME), c.COLUMN_NAME, 'ISIDENTITY') AS BIT) AS IsIdentity
+                        ,CAST(CASE WHEN c.AUTOINC_SEED IS NULL THEN 0 ELSE 1 END AS BIT) AS IsIdentity
                     FROM
 	                    INFORMATION_SCHEMA.COLUMNS c
                     ORDER BY
@@ -153,6 +161,7 @@ namespace ZALVITIA.Console
                             ON rc.UNIQUE_CONSTRAINT_CATALOG = fkcu.CONSTRAINT_CATALOG
                                 AND rc.UNIQUE_CONSTRAINT_SCHEMA = fkcu.CONSTRAINT_SCHEMA
                                 AND rc.UNIQUE_CONSTRAINT_NAME = fkcu.CONSTRAINT_NAME
+                                AND kcu.ORDINAL_POSITION = fkcu.ORDINAL_POSITION
                     ORDER BY
                          tc.CONSTRAINT_CATALOG
                         ,tc.CONSTRAINT_SCHEMA

@@ -57,7 +57,8 @@ namespace System.Data.SqlServerCe
                 Query(connection, "ATTACH ':memory:' AS sys");
                 foreach (var view in Views)
                 {
-                    Query(connection, "CREATE TABLE " + view);
+                    // Compact reports an identity column by its seed and increment.
+                    Query(connection, "CREATE TABLE " + (compact && view == Views[1] ? view.TrimEnd(')') + ", AUTOINC_SEED INT, AUTOINC_INCREMENT INT)" : view));
                 }
             }
             foreach (var view in Views)
@@ -109,7 +110,7 @@ namespace System.Data.SqlServerCe
                 for (var i = 0; i < table.Columns.Count; i++)
                 {
                     var c = table.Columns[i];
-                    Insert(connection, 1, new object[] { catalogName, schema, table.Name, c.Name, i + 1, c.Default == null ? null : "(" + c.Default + ")", c.NotNull ? "NO" : "YES" }.Concat(DataType(c.Type)).ToArray());
+                    Insert(connection, 1, new object[] { catalogName, schema, table.Name, c.Name, i + 1, c.Default == null ? null : "(" + c.Default + ")", c.NotNull ? "NO" : "YES" }.Concat(DataType(c.Type)).Concat(compact ? new object[] { c.Identity ? 1 : (int?)null, c.Identity ? 1 : (int?)null } : new object[0]).ToArray());
                     Insert(connection, 7, table.Id, i + 1, c.Name);
                 }
                 var indexId = 1;
@@ -146,6 +147,11 @@ namespace System.Data.SqlServerCe
 
             connection.CreateFunction("DB_NAME", () => catalogName);
             connection.CreateFunction<object, string>("SCHEMA_NAME", id => Equals(id, 1L) ? schema : null);
+            if (compact)
+            {
+                // Compact has no OBJECT_ID or COLUMNPROPERTY.
+                return;
+            }
             connection.CreateFunction<object, long?>("OBJECT_ID", name =>
             {
                 var parts = (name as string ?? "").Split('.').Select(p => p.Trim('[', ']', '"')).ToArray();
