@@ -57,8 +57,8 @@ namespace System.Data.SqlServerCe
                 Query(connection, "ATTACH ':memory:' AS sys");
                 foreach (var view in Views)
                 {
-                    // Compact reports an identity column by its seed and increment.
-                    Query(connection, "CREATE TABLE " + (compact && view == Views[1] ? view.TrimEnd(')') + ", AUTOINC_SEED INT, AUTOINC_INCREMENT INT)" : view));
+                    // Compact reports an identity column by its seed.
+                    Query(connection, "CREATE TABLE " + (compact && view == Views[1] ? view.TrimEnd(')') + ", AUTOINC_SEED INT)" : view));
                 }
             }
             foreach (var view in Views)
@@ -110,7 +110,7 @@ namespace System.Data.SqlServerCe
                 for (var i = 0; i < table.Columns.Count; i++)
                 {
                     var c = table.Columns[i];
-                    Insert(connection, 1, new object[] { catalogName, schema, table.Name, c.Name, i + 1, c.Default == null ? null : "(" + c.Default + ")", c.NotNull ? "NO" : "YES" }.Concat(DataType(c.Type)).Concat(compact ? new object[] { c.Identity ? 1 : (int?)null, c.Identity ? 1 : (int?)null } : new object[0]).ToArray());
+                    Insert(connection, 1, new object[] { catalogName, schema, table.Name, c.Name, i + 1, c.Default == null ? null : "(" + c.Default + ")", c.NotNull ? "NO" : "YES" }.Concat(DataType(c.Type)).Concat(compact ? new object[] { c.Identity ? 1 : (int?)null } : new object[0]).ToArray());
                     Insert(connection, 7, table.Id, i + 1, c.Name);
                 }
                 var indexId = 1;
