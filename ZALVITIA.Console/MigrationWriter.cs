@@ -50,44 +50,44 @@ namespace ZALVITIA.Console
         /// </summary>
         protected string GetTags()
         {
-            var Result = new StringBuilder();
-            foreach(var Item in Tags.Split(',').ToArray())
-            {   Result.AppendFormat("\"{0}\", ", Item.Trim());
+            var result = new StringBuilder();
+            foreach(var item in Tags.Split(','))
+            {   result.AppendFormat("\"{0}\", ", item.Trim());
             }
             // Drops the trailing ", " that follows the last item. Even a single empty item leaves
             // 4 characters, so the check always passes when Tags is not null.
-            if(Result.Length > 3)
-            { Result.Length -= 2;
+            if(result.Length > 3)
+            { result.Length -= 2;
             }
 
-            return Result.ToString();
+            return result.ToString();
         }
 
         protected void WriteClassBegin()
         {
             // MigrationNo is the version FluentMigrator orders by, so two generated files must not
             // share a number.
-            WriteLine("\t[Migration({0})]", MigrationNo);
+            WriteLine(IndentClass + "[Migration({0})]", MigrationNo);
             if(!string.IsNullOrWhiteSpace(Profile))
-            { WriteLine(string.Format("\t[Profile(\"{0}\")]", Profile));
+            { WriteLine(string.Format(IndentClass + "[Profile(\"{0}\")]", Profile));
             }
             if(!string.IsNullOrWhiteSpace(Tags))
-            { WriteLine(string.Format("\t[Tags({0})]", GetTags()));
+            { WriteLine(string.Format(IndentClass + "[Tags({0})]", GetTags()));
             }
             // Without a ClassName the class is called Step1, so a second default file in the same
             // namespace would clash.
             if (string.IsNullOrWhiteSpace(ClassName))
-            { WriteLine("\tpublic class Step1 : FluentMigrator.Migration");
+            { WriteLine(IndentClass + "public class Step1 : FluentMigrator.Migration");
             }
             else
-            { WriteLine(string.Format("\tpublic class {0} : FluentMigrator.Migration", ClassName));
+            { WriteLine(string.Format(IndentClass + "public class {0} : FluentMigrator.Migration", ClassName));
             }
-            WriteLine("\t{");
+            WriteLine(IndentClass + "{");
         }
 
         protected void WriteClassEnd()
         {
-            WriteLine("\t}");
+            WriteLine(IndentClass + "}");
         }
 
         /// <summary>
@@ -96,30 +96,30 @@ namespace ZALVITIA.Console
         /// </summary>
         protected void WriteCodeCreateColumn(ColumnDefinition cd, bool lastColumn)
         {
-            var Result = new StringBuilder();
+            var result = new StringBuilder();
 
-            Result.AppendFormat(".WithColumn(\"{0}\")", cd.ColumnName);
-            Result.Append(cd.GetTypeMSSQL());
+            result.AppendFormat(".WithColumn(\"{0}\")", cd.ColumnName);
+            result.Append(cd.GetTypeMSSQL());
             if(cd.IsIdentity)
-            { Result.Append(".Identity()");
+            { result.Append(".Identity()");
             }
             if(cd.IsNullable)
-            { Result.Append(".Nullable()");
+            { result.Append(".Nullable()");
             }
             else
-            { Result.Append(".NotNullable()");
+            { result.Append(".NotNullable()");
             }
             if(cd.IsPrimaryKey)
-            { Result.Append(".PrimaryKey()");
+            { result.Append(".PrimaryKey()");
             }
 
             if(lastColumn)
-            { Result.Append(";");
+            { result.Append(";");
             }
 
             // The caller has already written the Create.Table line, so this line only continues
             // that chain.
-            WriteLine(IndentLineWith + Result);
+            WriteLine(IndentLineWith + result);
         }
 
         /// <summary>
@@ -128,7 +128,7 @@ namespace ZALVITIA.Console
         /// </summary>
         protected void WriteCodeCreateConstraint(CatalogDefinition catalog)
         {
-            WriteLine("\t\t\t#region Create Foreign Keys");
+            WriteLine(IndentLineCreate + "#region Create Foreign Keys");
             var count = 0;
             foreach(var schema in catalog.SchemaDefinitions.Values.OrderBy(x => x.SchemaName))
             {
@@ -146,7 +146,7 @@ namespace ZALVITIA.Console
                     }
                 }
             }
-            WriteLine("\t\t\t#endregion");
+            WriteLine(IndentLineCreate + "#endregion");
         }
 
         /// <summary>
@@ -155,24 +155,24 @@ namespace ZALVITIA.Console
         /// </summary>
         protected void WriteCodeCreateConstraintDetail(ConstraintDefinition cd)
         {
-            var tables  = new StringBuilder(IndentLineWith);
-            var columns = new StringBuilder(IndentLineWith);
+            var fromTable = new StringBuilder(IndentLineWith);
+            var toTable   = new StringBuilder(IndentLineWith);
 
-            var n = 0;
-            var l1 = 1;
-            var l2 = 1;
+            var count = 0;
+            var lastTablePosition = 1;
+            var lastForeignKeyPosition = 1;
             foreach(var detail in cd.ConstraintDetails.Values.OrderBy(x => x.TableOrdinalPosition).ThenBy(x => x.ForeignKeyOrdinalPosition))
             {
-                n++;
+                count++;
                 // The first row opens both column lists and names the tables and schemas. Later
                 // rows only add columns.
-                if(n == 1)
+                if(count == 1)
                 {
-                    tables.AppendFormat(".FromTable(\"{0}\").InSchema(\"{1}\").ForeignColumns(\"{2}\""
+                    fromTable.AppendFormat(".FromTable(\"{0}\").InSchema(\"{1}\").ForeignColumns(\"{2}\""
                                     , detail.TableTableName
                                     , detail.TableSchemaName 
                                     , detail.TableColumnName);
-                    columns.AppendFormat(".ToTable(\"{0}\").InSchema(\"{1}\").PrimaryColumns(\"{2}\""
+                    toTable.AppendFormat(".ToTable(\"{0}\").InSchema(\"{1}\").PrimaryColumns(\"{2}\""
                                         , detail.ForeignKeyTableName
                                         , detail.ForeignKeySchemaName
                                         , detail.ForeignKeyColumnName);
@@ -182,25 +182,25 @@ namespace ZALVITIA.Console
                     // A column is appended only when its position is higher than the last one
                     // taken, so repeated rows for the same position add nothing. Both counters
                     // start at 1, so a later row at position 1 is skipped as well.
-                    if(detail.TableOrdinalPosition > l1)
+                    if(detail.TableOrdinalPosition > lastTablePosition)
                     {
-                        tables.AppendFormat(", \"{0}\"", detail.TableColumnName);
-                        l1 = detail.TableOrdinalPosition;
+                        fromTable.AppendFormat(", \"{0}\"", detail.TableColumnName);
+                        lastTablePosition = detail.TableOrdinalPosition;
                     }
-                    if(detail.ForeignKeyOrdinalPosition > l2)
+                    if(detail.ForeignKeyOrdinalPosition > lastForeignKeyPosition)
                     {
-                        columns.AppendFormat(", \"{0}\"", detail.ForeignKeyColumnName);
-                        l2 = detail.ForeignKeyOrdinalPosition;
+                        toTable.AppendFormat(", \"{0}\"", detail.ForeignKeyColumnName);
+                        lastForeignKeyPosition = detail.ForeignKeyOrdinalPosition;
                     }
                 }
             }
             
-            tables.Append(")");
+            fromTable.Append(")");
             // Only the ToTable line ends with ';', because it ends the Create.ForeignKey chain.
-            columns.Append(");");
+            toTable.Append(");");
 
-            WriteLine(tables);
-            WriteLine(columns);
+            WriteLine(fromTable);
+            WriteLine(toTable);
         }
 
         /// <summary>
@@ -209,7 +209,7 @@ namespace ZALVITIA.Console
         /// </summary>
         protected void WriteCodeCreateIndex(CatalogDefinition catalog)
         {
-            WriteLine("\t\t\t#region Create Indexes");
+            WriteLine(IndentLineCreate + "#region Create Indexes");
             var count = 0;
             foreach(var schema in catalog.SchemaDefinitions.Values.OrderBy(x => x.SchemaName))
             {
@@ -242,7 +242,7 @@ namespace ZALVITIA.Console
                     }
                 }
             }
-            WriteLine("\t\t\t#endregion");
+            WriteLine(IndentLineCreate + "#endregion");
         }
 
         protected void WriteCodeCreateIndexCluster(IndexDefinition id)
@@ -250,10 +250,10 @@ namespace ZALVITIA.Console
             var code = new StringBuilder();
 
             if(id.Type == IndexType.Clustered)
-            { code.Append("\t\t\t\t.Clustered()");
+            { code.Append(IndentLineWith + ".Clustered()");
             }
             else
-            { code.Append("\t\t\t\t.NonClustered()");
+            { code.Append(IndentLineWith + ".NonClustered()");
             }
             code.Append(";");
 
@@ -288,27 +288,27 @@ namespace ZALVITIA.Console
         {
             var code = new StringBuilder();
 
-            code.Append("\t\t\t\t.WithOptions()");
+            code.Append(IndentLineWith + ".WithOptions()");
 
             WriteLine(code);
         }
 
         protected void WriteCodeCreateSchema(CatalogDefinition catalog)
         {
-            WriteLine("\t\t\t#region Create Schemas");
+            WriteLine(IndentLineCreate + "#region Create Schemas");
             // dbo is excluded because it already exists in SQL Server. The same filter is used in
             // Down so that dbo is never dropped.
             foreach(var schema in catalog.SchemaDefinitions.Values.Where(x => x.SchemaName != "dbo")
                                                                   .OrderBy(x => x.SchemaName))
             {
-                WriteLine(string.Format("\t\t\tCreate.Schema(\"{0}\");", schema.SchemaName));
+                WriteLine(string.Format(IndentLineCreate + "Create.Schema(\"{0}\");", schema.SchemaName));
             }
-            WriteLine("\t\t\t#endregion");
+            WriteLine(IndentLineCreate + "#endregion");
         }
 
         protected void WriteCodeCreateTable(CatalogDefinition catalog)
         {
-            WriteLine("\t\t\t#region Create Tables");
+            WriteLine(IndentLineCreate + "#region Create Tables");
             var count = 0;
             foreach(var schema in catalog.SchemaDefinitions.Values.OrderBy(x => x.SchemaName))
             {
@@ -322,18 +322,18 @@ namespace ZALVITIA.Console
                     { WriteLine(string.Empty);
                     }
 
-                    WriteLine(string.Format("\t\t\tCreate.Table(\"{0}\").InSchema(\"{1}\")", table.TableName, schema.SchemaName));
-                    var z = 0;
+                    WriteLine(string.Format(IndentLineCreate + "Create.Table(\"{0}\").InSchema(\"{1}\")", table.TableName, schema.SchemaName));
+                    var columnCount = 0;
                     foreach(var cd in table.ColumnDefinitions.Values.OrderBy(x => x.OrdinalPosition))
                     {
-                        z++;
+                        columnCount++;
                         // The last-column check compares against the full column count, so the
                         // final column written gets the ';'.
-                        WriteCodeCreateColumn(cd, z == table.ColumnDefinitions.Count);
+                        WriteCodeCreateColumn(cd, columnCount == table.ColumnDefinitions.Count);
                     }
                 }
             }
-            WriteLine("\t\t\t#endregion");
+            WriteLine(IndentLineCreate + "#endregion");
         }
 
         /// <summary>
@@ -342,7 +342,7 @@ namespace ZALVITIA.Console
         /// </summary>
         protected void WriteCodeCreateUniqueConstraint(CatalogDefinition catalog)
         {
-            WriteLine("\t\t\t#region Create Unique Constraints");
+            WriteLine(IndentLineCreate + "#region Create Unique Constraints");
             var count = 0;
             foreach(var schema in catalog.SchemaDefinitions.Values.OrderBy(x => x.SchemaName))
             {
@@ -373,68 +373,68 @@ namespace ZALVITIA.Console
                     }
                 }
             }
-            WriteLine("\t\t\t#endregion");
+            WriteLine(IndentLineCreate + "#endregion");
         }
 
         protected void WriteCodeDeleteConstraint(CatalogDefinition catalog)
         {
-            WriteLine("\t\t\t#region Delete Foreign Keys");
-            foreach(var schemas in catalog.SchemaDefinitions.Values.OrderBy(x => x.SchemaName))
+            WriteLine(IndentLineCreate + "#region Delete Foreign Keys");
+            foreach(var schema in catalog.SchemaDefinitions.Values.OrderBy(x => x.SchemaName))
             {
-                foreach(var tables in schemas.TableDefinitions.Values.OrderBy(x => x.TableName))
+                foreach(var table in schema.TableDefinitions.Values.OrderBy(x => x.TableName))
                 {
-                    foreach(var keys in tables.ConstraintDefinitions.Values.Where(x => x.Type == ConstraintType.ForeignKey)
+                    foreach(var cd in table.ConstraintDefinitions.Values.Where(x => x.Type == ConstraintType.ForeignKey)
                                                                            .OrderBy(x => x.ConstraintName))
                     {
                         WriteLine(IndentLineCreate + string.Format("Delete.ForeignKey(\"{0}\").OnTable(\"{1}\").InSchema(\"{2}\");"
-                                                                  , keys.ConstraintName, keys.TableName, keys.SchemaName));
+                                                                  , cd.ConstraintName, cd.TableName, cd.SchemaName));
                     }
                 }
             }
-            WriteLine("\t\t\t#endregion");
+            WriteLine(IndentLineCreate + "#endregion");
         }
 
         protected void WriteCodeDeleteSchema(CatalogDefinition catalog)
         {
-            WriteLine("\t\t\t#region Delete Schemas");
+            WriteLine(IndentLineCreate + "#region Delete Schemas");
             foreach(var schema in catalog.SchemaDefinitions.Values.Where(x => x.SchemaName != "dbo")
                                                                   .OrderBy(x => x.SchemaName))
             {
-                WriteLine(string.Format("\t\t\tDelete.Schema(\"{0}\");", schema.SchemaName));
+                WriteLine(string.Format(IndentLineCreate + "Delete.Schema(\"{0}\");", schema.SchemaName));
             }
-            WriteLine("\t\t\t#endregion");
+            WriteLine(IndentLineCreate + "#endregion");
         }
 
         protected void WriteCodeDeleteTable(CatalogDefinition catalog)
         {
-            WriteLine("\t\t\t#region Delete Tables");
+            WriteLine(IndentLineCreate + "#region Delete Tables");
             foreach(var schema in catalog.SchemaDefinitions.Values.OrderBy(x => x.SchemaName))
             {
                 foreach(var table in schema.TableDefinitions.Values.Where(x => x.Type == TableType.BaseTable && x.TableName != "VersionInfo")
                                                                    .OrderBy(x => x.TableName))
                 {
-                    WriteLine(string.Format("\t\t\tDelete.Table(\"{0}\").InSchema(\"{1}\");", table.TableName, schema.SchemaName));
+                    WriteLine(string.Format(IndentLineCreate + "Delete.Table(\"{0}\").InSchema(\"{1}\");", table.TableName, schema.SchemaName));
                 }
             }
-            WriteLine("\t\t\t#endregion");
+            WriteLine(IndentLineCreate + "#endregion");
         }
 
         protected void WriteCodeDeleteUniqueConstraint(CatalogDefinition catalog)
         {
-            WriteLine("\t\t\t#region Delete Unique Constraints");
-            foreach(var schemas in catalog.SchemaDefinitions.Values.OrderBy(x => x.SchemaName))
+            WriteLine(IndentLineCreate + "#region Delete Unique Constraints");
+            foreach(var schema in catalog.SchemaDefinitions.Values.OrderBy(x => x.SchemaName))
             {
-                foreach(var tables in schemas.TableDefinitions.Values.OrderBy(x => x.TableName))
+                foreach(var table in schema.TableDefinitions.Values.OrderBy(x => x.TableName))
                 {
-                    foreach(var ixNms in tables.IndexDefinitions.Values.Where(x => !x.IsPrimaryKey && x.IsUnique)
+                    foreach(var id in table.IndexDefinitions.Values.Where(x => !x.IsPrimaryKey && x.IsUnique)
                                                                        .OrderBy(x => x.IndexName))
                     {
                         WriteLine(IndentLineCreate + string.Format("Delete.UniqueConstraint(\"{0}\").FromTable(\"{1}\").InSchema(\"{2}\");"
-                                                                  , ixNms.IndexName, ixNms.TableName, ixNms.SchemaName));
+                                                                  , id.IndexName, id.TableName, id.SchemaName));
                     }
                 }
             }
-            WriteLine("\t\t\t#endregion");
+            WriteLine(IndentLineCreate + "#endregion");
         }
 
         /// <summary>
@@ -444,8 +444,8 @@ namespace ZALVITIA.Console
         /// </summary>
         protected void WriteMethodDown(CatalogDefinition cd)
         {
-            this.WriteLine("\t\tpublic override void Down()");
-            this.WriteLine("\t\t{");
+            this.WriteLine(IndentMethod + "public override void Down()");
+            this.WriteLine(IndentMethod + "{");
             WriteCodeDeleteConstraint(cd);
             WriteLine(string.Empty);
             WriteCodeDeleteUniqueConstraint(cd);
@@ -453,7 +453,7 @@ namespace ZALVITIA.Console
             WriteCodeDeleteTable(cd);
             WriteLine(string.Empty);
             WriteCodeDeleteSchema(cd);
-            this.WriteLine("\t\t}");
+            this.WriteLine(IndentMethod + "}");
             this.WriteLine(string.Empty);
         }
 
@@ -464,8 +464,8 @@ namespace ZALVITIA.Console
         /// </summary>
         protected void WriteMethodUp(CatalogDefinition cd)
         {
-            this.WriteLine("\t\tpublic override void Up()");
-            this.WriteLine("\t\t{");
+            this.WriteLine(IndentMethod + "public override void Up()");
+            this.WriteLine(IndentMethod + "{");
             WriteCodeCreateSchema(cd);
             WriteLine(string.Empty);
             WriteCodeCreateTable(cd);
@@ -475,7 +475,7 @@ namespace ZALVITIA.Console
             WriteCodeCreateConstraint(cd);
             WriteLine(string.Empty);
             WriteCodeCreateIndex(cd);
-            this.WriteLine("\t\t}");
+            this.WriteLine(IndentMethod + "}");
             this.WriteLine(string.Empty);
         }
 
