@@ -114,7 +114,7 @@ namespace ZALVITIA.Console
             PercentageCompleted = percentProgress;
 
             base.ReportProgress(percentProgress,
-                                (object)userState);
+                                userState);
         }
 
         public void ReportProgress(int percentProgress,
@@ -123,7 +123,7 @@ namespace ZALVITIA.Console
             PercentageCompleted = percentProgress;
 
             base.ReportProgress(percentProgress,
-                                (object)userState);
+                                userState);
         }
 
         /// <summary>

@@ -113,30 +113,30 @@ namespace ZALVITIA.Console
         /// Index rows also come one per column; rows sharing an index name are merged into a single
         /// definition.
         /// </summary>
-        public IndexDefinition AddIndex(IndexSchema isx)
+        public IndexDefinition AddIndex(IndexSchema ixs)
         {
-            ValidateCatalogName(isx.CatalogName);
-            ValidateSchemaName(isx.SchemaName);
-            ValidateTableName(isx.TableName);
+            ValidateCatalogName(ixs.CatalogName);
+            ValidateSchemaName(ixs.SchemaName);
+            ValidateTableName(ixs.TableName);
 
-            string key = GetIndexKey(isx.CatalogName,
-                                     isx.SchemaName,
-                                     isx.TableName,
-                                     isx.IndexName);
+            string key = GetIndexKey(ixs.CatalogName,
+                                     ixs.SchemaName,
+                                     ixs.TableName,
+                                     ixs.IndexName);
 
-            IndexDefinition cd;
+            IndexDefinition id;
 
-            if (IndexDefinitions.TryGetValue(key, out cd))
+            if (IndexDefinitions.TryGetValue(key, out id))
             {
-                cd.AddIndexDetail(isx);
+                id.AddIndexDetail(ixs);
             }
             else
             {
-                cd = new IndexDefinition(this, isx);
-                IndexDefinitions.Add(key, cd);
+                id = new IndexDefinition(this, ixs);
+                IndexDefinitions.Add(key, id);
             }
 
-            return cd;
+            return id;
         }
 
         #endregion Methods

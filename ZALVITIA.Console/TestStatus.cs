@@ -1,7 +1,7 @@
 namespace ZALVITIA.Console
 {
 	/// <summary>
-	/// States a test can be in. Nothing in these files uses it.
+	/// States a test can be in.
 	/// </summary>
 	public enum TestStatus
 	{

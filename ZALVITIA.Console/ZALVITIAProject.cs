@@ -41,7 +41,7 @@ namespace ZALVITIA.Console
                     var writer = new MigrationWriter(GetClassFileName(), false) { ClassName = ClassName, MigrationNo = MigrationNo, Namespace = Namespace, Profile = Profile, Tags = Tags };
                     // The writer is disposed right after Write. The schema reader is disposed
                     // after it, which closes its connection.
-                    using (var _ = writer) { _.Write(schemaReader.CatalogDefinition); }
+                    using (writer) { writer.Write(schemaReader.CatalogDefinition); }
                 }
 
                 //  Log Duration

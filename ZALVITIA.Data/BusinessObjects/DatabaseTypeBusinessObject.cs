@@ -35,9 +35,9 @@ namespace ZALVITIA.Data.BusinessObjects
         /// <summary>
         /// A null key matches no row, so the result is null rather than an exception.
         /// </summary>
-        public DatabaseType GetDatabaseType(int? DatabaseTypePK)
+        public DatabaseType GetDatabaseType(int? databaseTypePK)
         {
-            return _db.DatabaseTypes.Where(dt => dt.DatabaseTypePK == DatabaseTypePK).FirstOrDefault();
+            return _db.DatabaseTypes.Where(dt => dt.DatabaseTypePK == databaseTypePK).FirstOrDefault();
         }
 
 
