@@ -65,8 +65,6 @@ namespace ZALVITIA.Migration
         public static void MigrateUp(string connectionName)
         {
             var connectionString = ConfigurationManager.ConnectionStrings[connectionName];
-            var builder = new SqlConnectionStringBuilder();
-            builder.ConnectionString = connectionString.ConnectionString;
             // Output is discarded; SQL is generated for announcing but goes nowhere.
             var announcer = new TextWriterAnnouncer(s => { }) { ShowSql = true };
             var assembly = Assembly.GetExecutingAssembly();
@@ -77,9 +75,9 @@ namespace ZALVITIA.Migration
                 Timeout = 60
             };
             
-            var SQLServerCeProcessorFactory = new SqlServerCeProcessorFactory();
+            var processorFactory = new SqlServerCeProcessorFactory();
             // Disposing the processor closes its connection, so the file is not left locked.
-            using (var processor = SQLServerCeProcessorFactory.Create(connectionString.ConnectionString, announcer, options))
+            using (var processor = processorFactory.Create(connectionString.ConnectionString, announcer, options))
             {
                 var runner = new MigrationRunner(assembly, migrationContext, processor);
                 // Applies every migration in this assembly above the version already recorded in

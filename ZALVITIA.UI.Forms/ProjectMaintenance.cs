@@ -25,10 +25,10 @@ namespace ZALVITIA.UI.Forms
 
         #region constructors
 
-        public ProjectMaintenance(int? accountPK = null)
+        public ProjectMaintenance(int? projectPK = null)
         {
             InitializeComponent();
-            InitializeData(accountPK);
+            InitializeData(projectPK);
             InitializeControl_DatabaseType();
             InitializeControlsDataBinding();
             InitializeControlsValidation();
@@ -143,8 +143,7 @@ namespace ZALVITIA.UI.Forms
             {
                 // A null key, or a key with no stored row, falls back to a fresh project, so the
                 // form always has a non-null _Project to bind.
-                var project = bo.GetProject(projectPK) ?? ProjectBusinessObject.NewProject();
-                _Project = project;
+                _Project = bo.GetProject(projectPK) ?? ProjectBusinessObject.NewProject();
             }
         }
 

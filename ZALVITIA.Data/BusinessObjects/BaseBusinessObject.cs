@@ -18,9 +18,9 @@ namespace ZALVITIA.Data.BusinessObjects
         /// This object takes ownership of the given context. Dispose also disposes it, so callers
         /// sharing one context must not use it afterwards.
         /// </summary>
-        public BaseBusinessObject(zalvitiaEntities fe)
+        public BaseBusinessObject(zalvitiaEntities db)
         {
-            _db = fe;
+            _db = db;
         }
 
         public void Dispose()

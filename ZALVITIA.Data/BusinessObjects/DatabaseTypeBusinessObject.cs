@@ -11,8 +11,8 @@ namespace ZALVITIA.Data.BusinessObjects
             : base()
         {  }
 
-        public DatabaseTypeBusinessObject(zalvitiaEntities fe)
-            : base(fe)
+        public DatabaseTypeBusinessObject(zalvitiaEntities db)
+            : base(db)
         { }
 
 

@@ -11,8 +11,8 @@ namespace ZALVITIA.Data.BusinessObjects
             : base()
         { }
 
-        public ProjectBusinessObject(zalvitiaEntities fe)
-            : base(fe)
+        public ProjectBusinessObject(zalvitiaEntities db)
+            : base(db)
         { }
 
 
